@@ -244,7 +244,7 @@ public class LineRunner : MonoBehaviour
                                 Xline aNewLine = new Xline();
                                 aNewLine.StartPoint = theNewLine.EndPoint;
                                 aNewLine.EndPoint = FirstRunOfPixels[w].transform.position;
-                                TheLines.Add(theNewLine);
+                                TheLines.Add(aNewLine);
                                 startPoint = FirstRunOfPixels[w].NeighbourPixelCubes[ww];
                                 gotLine = true;
                             }
