@@ -163,8 +163,8 @@ public class LineRunner : MonoBehaviour
 
     /// <summary>
     /// Greedy tracing that tries to avoid tool lifts. After a dead end it first looks back along
-    /// the run just traced for a pixel that still has an untraced neighbour. It only gives up when
-    /// none is found.
+    /// the run just traced for a pixel that still has an untraced neighbour. When none is found it
+    /// starts again at the cube with the longest run left.
     /// </summary>
     private IEnumerator RunLeastLifts(string fileName, float accuracy, float toolTipSize, int SpindleSpeed, int FeedRate, float SafeZPos, float layerHeight, float depth, EnumQualityMode qualityMode, EnumPathingMode pathingMode)
     {
@@ -173,9 +173,9 @@ public class LineRunner : MonoBehaviour
         ListOfCubes.AddRange(TheBitmap.AllPixelCubes);
         Color nextColour = Color.black;
         // Starts at the cube with the longest run in any enabled direction. With no cubes,
-        // FirstOrDefault gives null and the next line throws.
+        // FirstOrDefault gives null and nothing is traced.
         PixelCube startPoint = ListOfCubes.OrderByDescending(x => x.BiggestNeighbourCount).FirstOrDefault();
-        Vector3 lastDirection = startPoint.BiggestNeighbourDirection;
+        Vector3 lastDirection = startPoint != null ? startPoint.BiggestNeighbourDirection : Vector3.zero;
 
         List<PixelCube> FirstRunOfPixels = new List<PixelCube>();
 
@@ -281,17 +281,17 @@ public class LineRunner : MonoBehaviour
                     }
                     lastDirection = biggestDirection;
                 }
-                else
+                else if (ListOfCubes.Count == 0)
                 {
                     break;
                 }
             }
             else
             {
-                // Reached only after startPoint became null. The loop breaks in that case, so this
-                // branch runs only when the start cube itself was null.
+                // Reached when the search back found nothing while cubes are left, or when there
+                // were no cubes at all: starts again at the cube with the longest run left.
                 startPoint = ListOfCubes.OrderByDescending(x => x.BiggestNeighbourCount).FirstOrDefault();
-                lastDirection = startPoint.BiggestNeighbourDirection;
+                lastDirection = startPoint != null ? startPoint.BiggestNeighbourDirection : Vector3.zero;
             }
         }
 
@@ -357,7 +357,7 @@ public class LineRunner : MonoBehaviour
         ListOfCubes.AddRange(TheBitmap.AllPixelCubes);
         Color nextColour = Color.black;
         PixelCube startPoint = ListOfCubes.OrderByDescending(x => x.BiggestNeighbourCount).FirstOrDefault();
-        Vector3 lastDirection = startPoint.BiggestNeighbourDirection;
+        Vector3 lastDirection = startPoint != null ? startPoint.BiggestNeighbourDirection : Vector3.zero;
 
         for (int q = 0; q < 50000; q++)
         {
@@ -490,7 +490,7 @@ public class LineRunner : MonoBehaviour
         ListOfCubes.AddRange(TheBitmap.AllPixelCubes);
         Color nextColour = Color.black;
         PixelCube startPoint = ListOfCubes.OrderByDescending(x => x.BiggestNeighbourCount).FirstOrDefault();
-        Vector3 lastDirection = startPoint.BiggestNeighbourDirection;
+        Vector3 lastDirection = startPoint != null ? startPoint.BiggestNeighbourDirection : Vector3.zero;
 
         for (int q = 0; q < 50000; q++)
         {

@@ -100,6 +100,23 @@ public class LineRunnerTests : IDisposable
         Assert.Equal(3, File.ReadAllLines(gcodeFile).Count(line => line == "G1 Z-0.5"));
     }
 
+    [Fact]
+    public void LeastLiftsStartsAgainWhereTheSearchBackFindsNothing()
+    {
+        // two_shapes.png, 5 x 3, top row first; # dark:
+        //   ###..
+        //   .....
+        //   ....#
+        ExampleScene scene = Run("two_shapes.png", LineRunner.EnumQualityMode.LeastLifts, LineRunner.EnumPathingMode.Diagonal);
+
+        Assert.Equal(new[]
+        {
+            (new Vector3(0f, 0f, 2f), new Vector3(2f, 0f, 2f)),
+            (new Vector3(4f, 0f, 0f), new Vector3(4f, 0f, 0f)),
+        }, Ends(scene.TheLineRunner.TheLines));
+        Assert.Equal(2, File.ReadAllLines(gcodeFile).Count(line => line == "G1 Z-0.5"));
+    }
+
     [Theory]
     [InlineData(LineRunner.EnumPathingMode.Diagonal, 1)]
     [InlineData(LineRunner.EnumPathingMode.CornerToCorner, 1)]
