@@ -328,7 +328,15 @@ public class LineRunner : MonoBehaviour
             {
                 print("ADD LINES " +  cl1.TheSubLines.Count.ToString());
                 // The first and last sub-lines of each traced line are flagged. ExportToGcode uses
-                // these flags to lower the tool at a line's start and raise it at its end.
+                // these flags to lower the tool at a line's start and raise it at its end, so a lone
+                // sub-line gets a zero-length one at its end to raise the tool there.
+                if (cl1.TheSubLines.Count == 1)
+                {
+                    Xline closingLine = new Xline();
+                    closingLine.StartPoint = cl1.TheSubLines[0].EndPoint;
+                    closingLine.EndPoint = cl1.TheSubLines[0].EndPoint;
+                    cl1.TheSubLines.Add(closingLine);
+                }
                 cl1.TheSubLines[0].IsLineTerminator = true;
                 cl1.TheSubLines[cl1.TheSubLines.Count - 1].IsLineTerminator = true;
                 TheSubLines.AddRange(cl1.TheSubLines);
@@ -464,6 +472,13 @@ public class LineRunner : MonoBehaviour
             if (cl1.TheSubLines.Count > 0)
             {
                 print("ADD LINES " + cl1.TheSubLines.Count.ToString());
+                if (cl1.TheSubLines.Count == 1)
+                {
+                    Xline closingLine = new Xline();
+                    closingLine.StartPoint = cl1.TheSubLines[0].EndPoint;
+                    closingLine.EndPoint = cl1.TheSubLines[0].EndPoint;
+                    cl1.TheSubLines.Add(closingLine);
+                }
                 cl1.TheSubLines[0].IsLineTerminator = true;
                 cl1.TheSubLines[cl1.TheSubLines.Count - 1].IsLineTerminator = true;
                 TheSubLines.AddRange(cl1.TheSubLines);
@@ -595,6 +610,13 @@ public class LineRunner : MonoBehaviour
             if (cl1.TheSubLines.Count > 0)
             {
                 print("ADD LINES " +  cl1.TheSubLines.Count.ToString());
+                if (cl1.TheSubLines.Count == 1)
+                {
+                    Xline closingLine = new Xline();
+                    closingLine.StartPoint = cl1.TheSubLines[0].EndPoint;
+                    closingLine.EndPoint = cl1.TheSubLines[0].EndPoint;
+                    cl1.TheSubLines.Add(closingLine);
+                }
                 cl1.TheSubLines[0].IsLineTerminator = true;
                 cl1.TheSubLines[cl1.TheSubLines.Count - 1].IsLineTerminator = true;
                 TheSubLines.AddRange(cl1.TheSubLines);

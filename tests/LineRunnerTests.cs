@@ -16,12 +16,12 @@ public class LineRunnerTests : IDisposable
     }
 
     // Loads a picture and runs StartLineRunner and a frame as the example program does, with a
-    // 0.1 tool tip, SafeZPos 5 and layerHeight 0.5.
-    private ExampleScene Run(string picture, LineRunner.EnumQualityMode quality, LineRunner.EnumPathingMode pathing)
+    // 0.1 tool tip unless told, SafeZPos 5 and layerHeight 0.5.
+    private ExampleScene Run(string picture, LineRunner.EnumQualityMode quality, LineRunner.EnumPathingMode pathing, float toolTipSize = 0.1f)
     {
         ExampleScene scene = new ExampleScene();
         scene.TheBitmap.LoadBitmap(TestData.Picture(picture));
-        scene.TheLineRunner.StartLineRunner(gcodeFile, 1f, 0.1f, 10000, 300, 5f, 0.5f, 1f, quality, pathing);
+        scene.TheLineRunner.StartLineRunner(gcodeFile, 1f, toolTipSize, 10000, 300, 5f, 0.5f, 1f, quality, pathing);
         scene.RunFrame();
         return scene;
     }
@@ -115,6 +115,21 @@ public class LineRunnerTests : IDisposable
             (new Vector3(4f, 0f, 0f), new Vector3(4f, 0f, 0f)),
         }, Ends(scene.TheLineRunner.TheLines));
         Assert.Equal(2, File.ReadAllLines(gcodeFile).Count(line => line == "G1 Z-0.5"));
+    }
+
+    [Theory]
+    [InlineData(LineRunner.EnumQualityMode.LeastLifts)]
+    [InlineData(LineRunner.EnumQualityMode.LongestLines)]
+    public void AToolAsWideAsAPixelIsLoweredAndRaisedOnceForEachRun(LineRunner.EnumQualityMode quality)
+    {
+        // A tool tip of 1 leaves room for one pass a run only.
+        ExampleScene scene = Run("rectangle.png", quality, LineRunner.EnumPathingMode.VerticalAndHorizontal, 1f);
+
+        string[] gcode = File.ReadAllLines(gcodeFile);
+        int runs = scene.TheLineRunner.TheLines.Count;
+        Assert.Equal(runs, gcode.Count(line => line == "G1 Z-0.5"));
+        Assert.Equal(runs, gcode.Count(line => line == "G1Z5"));
+        Assert.Equal("G1Z5", gcode[gcode.Length - 3]);
     }
 
     [Theory]
