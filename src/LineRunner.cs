@@ -763,8 +763,8 @@ public class LineRunner : MonoBehaviour
 
     /// <summary>
     /// Writes absolute-mode G-code. Image x maps to X and image z maps to Y, with mulFactor 1
-    /// meaning no scaling. Commas are replaced with dots so a comma-decimal locale still gives
-    /// valid numbers.
+    /// meaning no scaling. Coordinates take at most six decimals, never an exponent, and commas are
+    /// replaced with dots so a comma-decimal locale still gives valid numbers.
     /// </summary>
     public void ExportToGcode(string fileName,List<Xline> expLines, int SpindleSpeed,int FeedRate,float SafeZPos,float layerHeight,float depth)
     {
@@ -785,8 +785,8 @@ public class LineRunner : MonoBehaviour
                 print("Term");
                 if (PrintMode)
                 {
-                    gcode.Add(("G1 X" + (expLines[i].StartPoint.x * mulFactor).ToString() + " Y" + (expLines[i].StartPoint.z * mulFactor).ToString()).Replace(",", "."));
-                    gcode.Add(("G1 X" + (expLines[i].EndPoint.x * mulFactor).ToString() + " Y" + (expLines[i].EndPoint.z * mulFactor).ToString()).Replace(",", "."));
+                    gcode.Add(("G1 X" + (expLines[i].StartPoint.x * mulFactor).ToString("0.######") + " Y" + (expLines[i].StartPoint.z * mulFactor).ToString("0.######")).Replace(",", "."));
+                    gcode.Add(("G1 X" + (expLines[i].EndPoint.x * mulFactor).ToString("0.######") + " Y" + (expLines[i].EndPoint.z * mulFactor).ToString("0.######")).Replace(",", "."));
                     // This lifts to SafeZPos, while depth is never used. The plunge depth is
                     // always layerHeight.
                     gcode.Add("G1Z" + SafeZPos.ToString().Replace(",", "."));
@@ -794,13 +794,13 @@ public class LineRunner : MonoBehaviour
                 }
                 else
                 {
-                    gcode.Add(("G0 X" + (expLines[i].StartPoint.x * mulFactor).ToString() + " Y" + (expLines[i].StartPoint.z * mulFactor).ToString()).Replace(",", "."));
+                    gcode.Add(("G0 X" + (expLines[i].StartPoint.x * mulFactor).ToString("0.######") + " Y" + (expLines[i].StartPoint.z * mulFactor).ToString("0.######")).Replace(",", "."));
                     // The minus sign is hard-coded, so layerHeight is expected to be positive. A
                     // negative value would produce "Z--".
                     gcode.Add("G1 Z-" + layerHeight.ToString().Replace(",", "."));
                     PrintMode = true;
-                    gcode.Add(("G1 X" + (expLines[i].StartPoint.x * mulFactor).ToString() + " Y" + (expLines[i].StartPoint.z * mulFactor).ToString()).Replace(",", "."));
-                    gcode.Add(("G1 X" + (expLines[i].EndPoint.x * mulFactor).ToString() + " Y" + (expLines[i].EndPoint.z * mulFactor).ToString()).Replace(",", "."));
+                    gcode.Add(("G1 X" + (expLines[i].StartPoint.x * mulFactor).ToString("0.######") + " Y" + (expLines[i].StartPoint.z * mulFactor).ToString("0.######")).Replace(",", "."));
+                    gcode.Add(("G1 X" + (expLines[i].EndPoint.x * mulFactor).ToString("0.######") + " Y" + (expLines[i].EndPoint.z * mulFactor).ToString("0.######")).Replace(",", "."));
                 }
             }
             else
@@ -808,8 +808,8 @@ public class LineRunner : MonoBehaviour
                 print("NonTerm");
                 if (PrintMode)
                 {
-                    gcode.Add(("G1 X" + (expLines[i].StartPoint.x * mulFactor).ToString() + " Y" + (expLines[i].StartPoint.z * mulFactor).ToString()).Replace(",", "."));
-                    gcode.Add(("G1 X" + (expLines[i].EndPoint.x * mulFactor).ToString() + " Y" + (expLines[i].EndPoint.z * mulFactor).ToString()).Replace(",", "."));
+                    gcode.Add(("G1 X" + (expLines[i].StartPoint.x * mulFactor).ToString("0.######") + " Y" + (expLines[i].StartPoint.z * mulFactor).ToString("0.######")).Replace(",", "."));
+                    gcode.Add(("G1 X" + (expLines[i].EndPoint.x * mulFactor).ToString("0.######") + " Y" + (expLines[i].EndPoint.z * mulFactor).ToString("0.######")).Replace(",", "."));
                 }
                 else
                 {

@@ -199,7 +199,7 @@ public class LineRunnerTests : IDisposable
     }
 
     [Fact]
-    public void ExportToGcodeCutsBetweenTerminatorPairsWithDotsInAnyCulture()
+    public void ExportToGcodeCutsBetweenTerminatorPairsWithPlainDecimalsInAnyCulture()
     {
         CultureInfo culture = CultureInfo.CurrentCulture;
         CultureInfo.CurrentCulture = new CultureInfo("de-DE");
@@ -207,7 +207,8 @@ public class LineRunnerTests : IDisposable
         {
             List<Xline> lines = new List<Xline>
             {
-                new Xline { StartPoint = new Vector3(0.5f, 0f, 0f), EndPoint = new Vector3(1f, 0f, 0f), IsLineTerminator = true },
+                // A coordinate that float rounding leaves just off zero is written as 0, not as an exponent.
+                new Xline { StartPoint = new Vector3(0.5f, 0f, 2.9802322E-08f), EndPoint = new Vector3(1f, 0f, 0f), IsLineTerminator = true },
                 new Xline { StartPoint = new Vector3(1f, 0f, 0f), EndPoint = new Vector3(1f, 0f, 1.5f) },
                 new Xline { StartPoint = new Vector3(1f, 0f, 1.5f), EndPoint = new Vector3(0f, 0f, 1.5f), IsLineTerminator = true },
                 new Xline { StartPoint = new Vector3(7f, 0f, 7f), EndPoint = new Vector3(8f, 0f, 8f) },
