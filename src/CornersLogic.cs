@@ -110,7 +110,7 @@ public class CornersLogic : MonoBehaviour
         }
         if (direction.x < 0 && direction.z > 0)
         {
-            ConnectLefttUp(target, toolTipSize, accuracy);
+            ConnectLeftUp(target, toolTipSize, accuracy);
         }
         if (direction.x > 0 && direction.z < 0)
         {
@@ -243,9 +243,9 @@ public class CornersLogic : MonoBehaviour
     }
     /// <summary>
     /// Target lies to the left (-x) and up (+z); the mirror of ConnectRightUp with own LT left
-    /// unlinked. The local names are swapped: rbTarget here comes from LB, and lbTarget from RB.
+    /// unlinked.
     /// </summary>
-    private void ConnectLefttUp(CornersLogic target, float toolTipSize, float accuracy)
+    private void ConnectLeftUp(CornersLogic target, float toolTipSize, float accuracy)
     {
         {
             LB.Target = target.LB.transform;
@@ -253,29 +253,29 @@ public class CornersLogic : MonoBehaviour
             LT.Target = null;
             RT.Target = target.RT.transform;
 
-            Vector3 rbTarget = LB.transform.position;
-            rbTarget.z += (toolTipSize);
-            rbTarget.x += (toolTipSize);
-
-            Vector3 lbTarget = RB.transform.position;
+            Vector3 lbTarget = LB.transform.position;
             lbTarget.z += (toolTipSize);
-            lbTarget.x -= (toolTipSize);
+            lbTarget.x += (toolTipSize);
 
-            Vector3 ltTarget = RT.transform.position;
-            ltTarget.z -= (toolTipSize);
-            ltTarget.x -= (toolTipSize);
+            Vector3 rbTarget = RB.transform.position;
+            rbTarget.z += (toolTipSize);
+            rbTarget.x -= (toolTipSize);
 
-            Vector3 rbTargetEl = target.LB.transform.position;
-            rbTargetEl.z += (toolTipSize);
-            rbTargetEl.x += (toolTipSize);
+            Vector3 rtTarget = RT.transform.position;
+            rtTarget.z -= (toolTipSize);
+            rtTarget.x -= (toolTipSize);
+
+            Vector3 lbTargetEl = target.LB.transform.position;
+            lbTargetEl.z += (toolTipSize);
+            lbTargetEl.x += (toolTipSize);
 
             Vector3 ltTargetEL = target.LT.transform.position;
             ltTargetEL.z -= (toolTipSize);
             ltTargetEL.x += (toolTipSize);
 
-            Vector3 xxx = target.RT.transform.position;
-            xxx.z -= (toolTipSize);
-            xxx.x -= (toolTipSize);
+            Vector3 rtTargetEl = target.RT.transform.position;
+            rtTargetEl.z -= (toolTipSize);
+            rtTargetEl.x -= (toolTipSize);
 
             for (int iy = (int)((1.0f - (2f * toolTipSize)) / (toolTipSize * accuracy)), zz = 0; zz < iy + 1; zz++)
             {
@@ -285,11 +285,11 @@ public class CornersLogic : MonoBehaviour
                     {
                         // Starts step +x from the inset LB while ends step +z from the target's
                         // inset LB, pairing equal indices.
-                        Vector3 hDrawPointXPos = rbTarget + (new Vector3(1f, 0f, 0f) * xx * toolTipSize * accuracy + new Vector3(0f, 0f, 1f) * zz * toolTipSize * accuracy);
+                        Vector3 hDrawPointXPos = lbTarget + (new Vector3(1f, 0f, 0f) * xx * toolTipSize * accuracy + new Vector3(0f, 0f, 1f) * zz * toolTipSize * accuracy);
                         GameObject drPointStartingObj = Instantiate(PrefDrawPoint, transform);
                         drPointStartingObj.transform.position = hDrawPointXPos;
 
-                        Vector3 drawPointEndingPosXEL = rbTargetEl + (new Vector3(0f, 0f, 1f) * 0f * toolTipSize * accuracy + new Vector3(0f, 0f, 1f) * xx * toolTipSize * accuracy);
+                        Vector3 drawPointEndingPosXEL = lbTargetEl + (new Vector3(0f, 0f, 1f) * 0f * toolTipSize * accuracy + new Vector3(0f, 0f, 1f) * xx * toolTipSize * accuracy);
                         GameObject drPointEndingObj = Instantiate(PrefDrawPoint, transform);
                         drPointEndingObj.transform.position = (drawPointEndingPosXEL);
 
@@ -299,7 +299,7 @@ public class CornersLogic : MonoBehaviour
                     }
                 }
 
-                Vector3 hDrawPointZPos = lbTarget + (new Vector3(0f, 0f, 1f) * zz * toolTipSize * accuracy);
+                Vector3 hDrawPointZPos = rbTarget + (new Vector3(0f, 0f, 1f) * zz * toolTipSize * accuracy);
                 GameObject drPointObjw = Instantiate(PrefDrawPoint, transform);
                 drPointObjw.transform.position = hDrawPointZPos;
                 Vector3 drawPointEndingPos = ltTargetEL + (new Vector3(1, 0f, 0f) * zz * toolTipSize * accuracy + new Vector3(0f, 0f, 0f) * 0f * toolTipSize * accuracy);
@@ -311,11 +311,11 @@ public class CornersLogic : MonoBehaviour
                 AddLineBetweenPoints(drPointObjw.transform.position, drPointObj2.transform.position);
             }
 
-            Vector3 drawPointStartingPosXYL = ltTarget + (new Vector3(0f, 0f, 0f) * 0f * toolTipSize * accuracy + new Vector3(0f, 0f, 1f) * 0f * toolTipSize * accuracy);
+            Vector3 drawPointStartingPosXYL = rtTarget + (new Vector3(0f, 0f, 0f) * 0f * toolTipSize * accuracy + new Vector3(0f, 0f, 1f) * 0f * toolTipSize * accuracy);
             GameObject drPointStartingObjXYL = Instantiate(PrefDrawPoint, transform);
             drPointStartingObjXYL.transform.position = drawPointStartingPosXYL;
 
-            Vector3 drawPointEndingPosXYL = xxx + (new Vector3(0f, 0f, 0f) * 0f * toolTipSize * accuracy + new Vector3(0f, 0f, 1f) * 0f * toolTipSize * accuracy);
+            Vector3 drawPointEndingPosXYL = rtTargetEl + (new Vector3(0f, 0f, 0f) * 0f * toolTipSize * accuracy + new Vector3(0f, 0f, 1f) * 0f * toolTipSize * accuracy);
             GameObject drPointEndingObjXYL = Instantiate(PrefDrawPoint, transform);
             drPointEndingObjXYL.transform.position = drawPointEndingPosXYL;
 
@@ -324,8 +324,7 @@ public class CornersLogic : MonoBehaviour
         }
     }
     /// <summary>
-    /// Target lies to the right (+x) and down (-z); own RB is left unlinked. rbTarget here is taken
-    /// from RT, not RB.
+    /// Target lies to the right (+x) and down (-z); own RB is left unlinked.
     /// </summary>
     private void ConnectRightDown(CornersLogic target, float toolTipSize, float accuracy)
     {
@@ -335,9 +334,9 @@ public class CornersLogic : MonoBehaviour
             LT.Target = target.RB.transform;
             RT.Target = target.RT.transform;
 
-            Vector3 rbTarget = RT.transform.position;
-            rbTarget.z -= (toolTipSize);
-            rbTarget.x -= (toolTipSize);
+            Vector3 rtTarget = RT.transform.position;
+            rtTarget.z -= (toolTipSize);
+            rtTarget.x -= (toolTipSize);
 
             Vector3 ltTarget = LT.transform.position;
             ltTarget.z -= (toolTipSize);
@@ -356,7 +355,7 @@ public class CornersLogic : MonoBehaviour
             rbTargetEL.z += (toolTipSize);
             rbTargetEL.x -= (toolTipSize);
 
-            Vector3 lbTargetEL = LB.Target.transform.position;
+            Vector3 lbTargetEL = LB.Target.position;
             lbTargetEL.z += (toolTipSize);
             lbTargetEL.x += (toolTipSize);
 
@@ -366,7 +365,7 @@ public class CornersLogic : MonoBehaviour
                 {
                     if (zz == 0)
                     {
-                        Vector3 hDrawPointXPos = rbTarget + (new Vector3(-1, 0f, 0f) * xx * toolTipSize * accuracy + new Vector3(0f, 0f, 1f) * zz * toolTipSize * accuracy);
+                        Vector3 hDrawPointXPos = rtTarget + (new Vector3(-1, 0f, 0f) * xx * toolTipSize * accuracy + new Vector3(0f, 0f, 1f) * zz * toolTipSize * accuracy);
                         GameObject drPointStartingObj = Instantiate(PrefDrawPoint, transform);
                         drPointStartingObj.transform.position = hDrawPointXPos;
 
@@ -892,9 +891,9 @@ public class CornersLogic : MonoBehaviour
             ltTarget.z -= (toolTipSize);
             ltTarget.x += (toolTipSize);
 
-            Vector3 rbTargetEl = target.RT.transform.position;
-            rbTargetEl.z -= (toolTipSize);
-            rbTargetEl.x -= (toolTipSize);
+            Vector3 rtTargetEl = target.RT.transform.position;
+            rtTargetEl.z -= (toolTipSize);
+            rtTargetEl.x -= (toolTipSize);
 
             Vector3 ltTargetEL = target.LT.transform.position;
             ltTargetEL.z -= (toolTipSize);
@@ -923,7 +922,7 @@ public class CornersLogic : MonoBehaviour
                         // its own separately named points.
                         drPointStartingObj.name = xx.ToString() + "x";
 
-                        Vector3 drawPointEndingPosXEL = rbTargetEl + (new Vector3(-1, 0f, 0f) * xx * toolTipSize * accuracy + new Vector3(0f, 0f, 1f) * 0f * toolTipSize * accuracy);
+                        Vector3 drawPointEndingPosXEL = rtTargetEl + (new Vector3(-1, 0f, 0f) * xx * toolTipSize * accuracy + new Vector3(0f, 0f, 1f) * 0f * toolTipSize * accuracy);
                         GameObject drPointEndingObj = Instantiate(PrefDrawPoint, transform);
                         drPointEndingObj.transform.position = (drawPointEndingPosXEL);
 
@@ -1002,9 +1001,9 @@ public class CornersLogic : MonoBehaviour
             ltTarget.z -= (toolTipSize);
             ltTarget.x += (toolTipSize);
 
-            Vector3 rbTargetEl = RT.transform.position;
-            rbTargetEl.z -= (toolTipSize);
-            rbTargetEl.x -= (toolTipSize);
+            Vector3 rtTargetEl = RT.transform.position;
+            rtTargetEl.z -= (toolTipSize);
+            rtTargetEl.x -= (toolTipSize);
 
             Vector3 ltTargetEL = LT.transform.position;
             ltTargetEL.z -= (toolTipSize);
@@ -1030,7 +1029,7 @@ public class CornersLogic : MonoBehaviour
                         drPointStartingObj.transform.position = hDrawPointXPos;
                         drPointStartingObj.name = xx.ToString() + "x";
 
-                        Vector3 drawPointEndingPosXEL = rbTargetEl + (new Vector3(-1, 0f, 0f) * xx * toolTipSize * accuracy + new Vector3(0f, 0f, 1f) * 0f * toolTipSize * accuracy);
+                        Vector3 drawPointEndingPosXEL = rtTargetEl + (new Vector3(-1, 0f, 0f) * xx * toolTipSize * accuracy + new Vector3(0f, 0f, 1f) * 0f * toolTipSize * accuracy);
                         GameObject drPointEndingObj = Instantiate(PrefDrawPoint, transform);
                         drPointEndingObj.transform.position = (drawPointEndingPosXEL);
 
