@@ -443,13 +443,13 @@ public class CornersLogic : MonoBehaviour
 
             {
                 int i = (int)((1.0f - (2f * toolTipSize)) / (toolTipSize * accuracy));
-                // gg and ii remember the start and end point of the previous segment. toogleBool
+                // previousStart and previousEnd remember the previous segment's ends. joinEnds
                 // alternates which end of the new segment gets joined to the previous one: the end
                 // to the old end first, then the start to the old start, and so on, forming a
                 // continuous zig-zag path.
-                bool toogleBool = true;
-                Transform gg = null;
-                Transform ii = null;
+                bool joinEnds = true;
+                Transform previousStart = null;
+                Transform previousEnd = null;
                 for (int zz = 0; zz < i + 1; zz++)
                 {
                     for (int xx = 0; xx < i + 1; xx++)
@@ -469,22 +469,22 @@ public class CornersLogic : MonoBehaviour
 
                             // The first segment has no predecessor, so it adds no joining line and
                             // leaves the toggle unchanged.
-                            if (gg != null)
+                            if (previousStart != null)
                             {
-                                if (toogleBool)
+                                if (joinEnds)
                                 {
-                                    AddLineBetweenPoints(drPointEndingObj.transform.position, ii.position);
+                                    AddLineBetweenPoints(drPointEndingObj.transform.position, previousEnd.position);
                                 }
                                 else
                                 {
-                                    AddLineBetweenPoints(drPointStartingObj.transform.position, gg.position);
+                                    AddLineBetweenPoints(drPointStartingObj.transform.position, previousStart.position);
                                 }
 
-                                toogleBool = !toogleBool;
+                                joinEnds = !joinEnds;
                             }
 
-                            gg = drPointStartingObj.transform;
-                            ii = drPointEndingObj.transform;
+                            previousStart = drPointStartingObj.transform;
+                            previousEnd = drPointEndingObj.transform;
                         }
 
                     }
@@ -502,22 +502,22 @@ public class CornersLogic : MonoBehaviour
 
                     // The row lines continue the same chain, so the toggle and the previous ends
                     // carry over from the first-row loop without being reset.
-                    if (gg != null)
+                    if (previousStart != null)
                     {
-                        if (toogleBool)
+                        if (joinEnds)
                         {
-                            AddLineBetweenPoints(drPointObj2.transform.position, ii.position);
+                            AddLineBetweenPoints(drPointObj2.transform.position, previousEnd.position);
                         }
                         else
                         {
-                            AddLineBetweenPoints(drPointObjw.transform.position, gg.position);
+                            AddLineBetweenPoints(drPointObjw.transform.position, previousStart.position);
                         }
 
-                        toogleBool = !toogleBool;
+                        joinEnds = !joinEnds;
                     }
 
-                    gg = drPointObjw.transform;
-                    ii = drPointObj2.transform;
+                    previousStart = drPointObjw.transform;
+                    previousEnd = drPointObj2.transform;
                 }
 
                 Vector3 drawPointStartingPosXYL = rbTarget + (new Vector3(0f, 0f, 0f) * 0f * toolTipSize * accuracy + new Vector3(0f, 0f, 1f) * 0f * toolTipSize * accuracy);
@@ -533,18 +533,18 @@ public class CornersLogic : MonoBehaviour
 
                 // The closing corner line is joined into the chain as well; its toggle flip is the
                 // last and is not read again.
-                if (gg != null)
+                if (previousStart != null)
                 {
-                    if (toogleBool)
+                    if (joinEnds)
                     {
-                        AddLineBetweenPoints(drPointEndingObjXYL.transform.position, ii.position);
+                        AddLineBetweenPoints(drPointEndingObjXYL.transform.position, previousEnd.position);
                     }
                     else
                     {
-                        AddLineBetweenPoints(drPointStartingObjXYL.transform.position, gg.position);
+                        AddLineBetweenPoints(drPointStartingObjXYL.transform.position, previousStart.position);
                     }
 
-                    toogleBool = !toogleBool;
+                    joinEnds = !joinEnds;
                 }
             }
         }
@@ -587,9 +587,9 @@ public class CornersLogic : MonoBehaviour
 
             {
                 int i = (int)((1.0f - (2f * toolTipSize)) / (toolTipSize * accuracy));
-                bool toogleBool = true;
-                Transform gg = null;
-                Transform ii = null;
+                bool joinEnds = true;
+                Transform previousStart = null;
+                Transform previousEnd = null;
                 // zz is fixed at 0, so the zz == 0 test always passes, and the single row step
                 // after the loop uses an offset of zero.
                 int zz = 0;
@@ -610,22 +610,22 @@ public class CornersLogic : MonoBehaviour
                         drPointStartingObj.GetComponent<DebugLine>().Target = drPointEndingObj.transform;
                         AddLineBetweenPoints(drPointStartingObj.transform.position, drPointEndingObj.transform.position);
 
-                        if (gg != null)
+                        if (previousStart != null)
                         {
-                            if (toogleBool)
+                            if (joinEnds)
                             {
-                                AddLineBetweenPoints(drPointEndingObj.transform.position, ii.position);
+                                AddLineBetweenPoints(drPointEndingObj.transform.position, previousEnd.position);
                             }
                             else
                             {
-                                AddLineBetweenPoints(drPointStartingObj.transform.position, gg.position);
+                                AddLineBetweenPoints(drPointStartingObj.transform.position, previousStart.position);
                             }
 
-                            toogleBool = !toogleBool;
+                            joinEnds = !joinEnds;
                         }
 
-                        gg = drPointStartingObj.transform;
-                        ii = drPointEndingObj.transform;
+                        previousStart = drPointStartingObj.transform;
+                        previousEnd = drPointEndingObj.transform;
                     }
                 }
 
@@ -642,18 +642,18 @@ public class CornersLogic : MonoBehaviour
 
                 AddLineBetweenPoints(drPointObjw.transform.position, drPointObj2.transform.position);
 
-                if (gg != null)
+                if (previousStart != null)
                 {
-                    if (toogleBool)
+                    if (joinEnds)
                     {
-                        AddLineBetweenPoints(drPointObj2.transform.position, ii.position);
+                        AddLineBetweenPoints(drPointObj2.transform.position, previousEnd.position);
                     }
                     else
                     {
-                        AddLineBetweenPoints(drPointObjw.transform.position, gg.position);
+                        AddLineBetweenPoints(drPointObjw.transform.position, previousStart.position);
                     }
 
-                    toogleBool = !toogleBool;
+                    joinEnds = !joinEnds;
                 }
             }
         }
@@ -695,9 +695,9 @@ public class CornersLogic : MonoBehaviour
 
             {
                 int i = (int)((1.0f - (2f * toolTipSize)) / (toolTipSize * accuracy));
-                bool toogleBool = true;
-                Transform gg = null;
-                Transform ii = null;
+                bool joinEnds = true;
+                Transform previousStart = null;
+                Transform previousEnd = null;
                 int zz = 0;
                 for (int xx = 0; xx < i + 1; xx++)
                 {
@@ -716,22 +716,22 @@ public class CornersLogic : MonoBehaviour
                         drPointStartingObj.GetComponent<DebugLine>().Target = drPointEndingObj.transform;
                         AddLineBetweenPoints(drPointStartingObj.transform.position, drPointEndingObj.transform.position);
 
-                        if (gg != null)
+                        if (previousStart != null)
                         {
-                            if (toogleBool)
+                            if (joinEnds)
                             {
-                                AddLineBetweenPoints(drPointEndingObj.transform.position, ii.position);
+                                AddLineBetweenPoints(drPointEndingObj.transform.position, previousEnd.position);
                             }
                             else
                             {
-                                AddLineBetweenPoints(drPointStartingObj.transform.position, gg.position);
+                                AddLineBetweenPoints(drPointStartingObj.transform.position, previousStart.position);
                             }
 
-                            toogleBool = !toogleBool;
+                            joinEnds = !joinEnds;
                         }
 
-                        gg = drPointStartingObj.transform;
-                        ii = drPointEndingObj.transform;
+                        previousStart = drPointStartingObj.transform;
+                        previousEnd = drPointEndingObj.transform;
                     }
                 }
 
@@ -746,18 +746,18 @@ public class CornersLogic : MonoBehaviour
 
                 AddLineBetweenPoints(drPointObjw.transform.position, drPointObj2.transform.position);
 
-                if (gg != null)
+                if (previousStart != null)
                 {
-                    if (toogleBool)
+                    if (joinEnds)
                     {
-                        AddLineBetweenPoints(drPointObj2.transform.position, ii.position);
+                        AddLineBetweenPoints(drPointObj2.transform.position, previousEnd.position);
                     }
                     else
                     {
-                        AddLineBetweenPoints(drPointObjw.transform.position, gg.position);
+                        AddLineBetweenPoints(drPointObjw.transform.position, previousStart.position);
                     }
 
-                    toogleBool = !toogleBool;
+                    joinEnds = !joinEnds;
                 }
             }
         }
@@ -800,9 +800,9 @@ public class CornersLogic : MonoBehaviour
 
             {
                 int i = (int)((1.0f - (2f * toolTipSize)) / (toolTipSize * accuracy));
-                bool toogleBool = true;
-                Transform gg = null;
-                Transform ii = null;
+                bool joinEnds = true;
+                Transform previousStart = null;
+                Transform previousEnd = null;
                 int zz = 0;
                 for (int xx = 0; xx < i + 1; xx++)
                 {
@@ -821,22 +821,22 @@ public class CornersLogic : MonoBehaviour
                         drPointStartingObj.GetComponent<DebugLine>().Target = drPointEndingObj.transform;
                         AddLineBetweenPoints(drPointStartingObj.transform.position, drPointEndingObj.transform.position);
 
-                        if (gg != null)
+                        if (previousStart != null)
                         {
-                            if (toogleBool)
+                            if (joinEnds)
                             {
-                                AddLineBetweenPoints(drPointEndingObj.transform.position, ii.position);
+                                AddLineBetweenPoints(drPointEndingObj.transform.position, previousEnd.position);
                             }
                             else
                             {
-                                AddLineBetweenPoints(drPointStartingObj.transform.position, gg.position);
+                                AddLineBetweenPoints(drPointStartingObj.transform.position, previousStart.position);
                             }
 
-                            toogleBool = !toogleBool;
+                            joinEnds = !joinEnds;
                         }
 
-                        gg = drPointStartingObj.transform;
-                        ii = drPointEndingObj.transform;
+                        previousStart = drPointStartingObj.transform;
+                        previousEnd = drPointEndingObj.transform;
                     }
                 }
 
@@ -851,18 +851,18 @@ public class CornersLogic : MonoBehaviour
 
                 AddLineBetweenPoints(drPointObjw.transform.position, drPointObj2.transform.position);
 
-                if (gg != null)
+                if (previousStart != null)
                 {
-                    if (toogleBool)
+                    if (joinEnds)
                     {
-                        AddLineBetweenPoints(drPointObj2.transform.position, ii.position);
+                        AddLineBetweenPoints(drPointObj2.transform.position, previousEnd.position);
                     }
                     else
                     {
-                        AddLineBetweenPoints(drPointObjw.transform.position, gg.position);
+                        AddLineBetweenPoints(drPointObjw.transform.position, previousStart.position);
                     }
 
-                    toogleBool = !toogleBool;
+                    joinEnds = !joinEnds;
                 }
             }
         }
@@ -906,9 +906,9 @@ public class CornersLogic : MonoBehaviour
 
             {
                 int i = (int)((1.0f - (2f * toolTipSize)) / (toolTipSize * accuracy));
-                bool toogleBool = true;
-                Transform gg = null;
-                Transform ii = null;
+                bool joinEnds = true;
+                Transform previousStart = null;
+                Transform previousEnd = null;
                 int zz = 0;
                 for (int xx = 0; xx < i + 1; xx++)
                 {
@@ -930,22 +930,22 @@ public class CornersLogic : MonoBehaviour
                         drPointEndingObj.name = xx.ToString() + "y";
                         AddLineBetweenPoints(drPointStartingObj.transform.position, drPointEndingObj.transform.position);
 
-                        if (gg != null)
+                        if (previousStart != null)
                         {
-                            if (toogleBool)
+                            if (joinEnds)
                             {
-                                AddLineBetweenPoints(drPointEndingObj.transform.position, ii.position);
+                                AddLineBetweenPoints(drPointEndingObj.transform.position, previousEnd.position);
                             }
                             else
                             {
-                                AddLineBetweenPoints(drPointStartingObj.transform.position, gg.position);
+                                AddLineBetweenPoints(drPointStartingObj.transform.position, previousStart.position);
                             }
 
-                            toogleBool = !toogleBool;
+                            joinEnds = !joinEnds;
                         }
 
-                        gg = drPointStartingObj.transform;
-                        ii = drPointEndingObj.transform;
+                        previousStart = drPointStartingObj.transform;
+                        previousEnd = drPointEndingObj.transform;
                     }
                 }
 
@@ -960,18 +960,18 @@ public class CornersLogic : MonoBehaviour
 
                 AddLineBetweenPoints(drPointObjw.transform.position, drPointObj2.transform.position);
 
-                if (gg != null)
+                if (previousStart != null)
                 {
-                    if (toogleBool)
+                    if (joinEnds)
                     {
-                        AddLineBetweenPoints(drPointObj2.transform.position, ii.position);
+                        AddLineBetweenPoints(drPointObj2.transform.position, previousEnd.position);
                     }
                     else
                     {
-                        AddLineBetweenPoints(drPointObjw.transform.position, gg.position);
+                        AddLineBetweenPoints(drPointObjw.transform.position, previousStart.position);
                     }
 
-                    toogleBool = !toogleBool;
+                    joinEnds = !joinEnds;
                 }
             }
         }
@@ -1016,9 +1016,9 @@ public class CornersLogic : MonoBehaviour
 
             {
                 int i = (int)((1.0f - (2f * toolTipSize)) / (toolTipSize * accuracy));
-                bool toogleBool = true;
-                Transform gg = null;
-                Transform ii = null;
+                bool joinEnds = true;
+                Transform previousStart = null;
+                Transform previousEnd = null;
                 int zz = 0;
                 for (int xx = 0; xx < i + 1; xx++)
                 {
@@ -1037,22 +1037,22 @@ public class CornersLogic : MonoBehaviour
                         drPointEndingObj.name = xx.ToString() + "y";
                         AddLineBetweenPoints(drPointStartingObj.transform.position, drPointEndingObj.transform.position);
 
-                        if (gg != null)
+                        if (previousStart != null)
                         {
-                            if (toogleBool)
+                            if (joinEnds)
                             {
-                                AddLineBetweenPoints(drPointEndingObj.transform.position, ii.position);
+                                AddLineBetweenPoints(drPointEndingObj.transform.position, previousEnd.position);
                             }
                             else
                             {
-                                AddLineBetweenPoints(drPointStartingObj.transform.position, gg.position);
+                                AddLineBetweenPoints(drPointStartingObj.transform.position, previousStart.position);
                             }
 
-                            toogleBool = !toogleBool;
+                            joinEnds = !joinEnds;
                         }
 
-                        gg = drPointStartingObj.transform;
-                        ii = drPointEndingObj.transform;
+                        previousStart = drPointStartingObj.transform;
+                        previousEnd = drPointEndingObj.transform;
                     }
                 }
 
@@ -1067,18 +1067,18 @@ public class CornersLogic : MonoBehaviour
 
                 AddLineBetweenPoints(drPointObjw.transform.position, drPointObj2.transform.position);
 
-                if (gg != null)
+                if (previousStart != null)
                 {
-                    if (toogleBool)
+                    if (joinEnds)
                     {
-                        AddLineBetweenPoints(drPointObj2.transform.position, ii.position);
+                        AddLineBetweenPoints(drPointObj2.transform.position, previousEnd.position);
                     }
                     else
                     {
-                        AddLineBetweenPoints(drPointObjw.transform.position, gg.position);
+                        AddLineBetweenPoints(drPointObjw.transform.position, previousStart.position);
                     }
 
-                    toogleBool = !toogleBool;
+                    joinEnds = !joinEnds;
                 }
             }
         }
