@@ -1090,13 +1090,11 @@ public class CornersLogic : MonoBehaviour
     /// </summary>
     private void AddLineBetweenPoints(Vector3 point1, Vector3 point2)
     {
-        Vector3 drawPointStartingPosXYL = point1;
         GameObject drPointStartingObjXYL = Instantiate(PrefDrawPoint, transform);
-        drPointStartingObjXYL.transform.position = drawPointStartingPosXYL;
+        drPointStartingObjXYL.transform.position = point1;
 
-        Vector3 drawPointEndingPosXYL = point2;
         GameObject drPointEndingObjXYL = Instantiate(PrefDrawPoint, transform);
-        drPointEndingObjXYL.transform.position = drawPointEndingPosXYL;
+        drPointEndingObjXYL.transform.position = point2;
 
         drPointStartingObjXYL.GetComponent<DebugLine>().Target = drPointEndingObjXYL.transform;
 

@@ -29,12 +29,8 @@ public class DebugLine : MonoBehaviour
             Line2D.position = midpoint;
 
             float DistanceLine = Vector3.Distance(transform.position, Target.position);
-            float SpriteHeight = DistanceLine;
-            Vector3 Temp = new Vector3(10.0f, 1.0f, SpriteHeight);
-            Temp.x = 10.0f;
             // Length is ten times the distance, e.g. 4 units apart gives z scale 40.
-            Temp.z = DistanceLine * 10;
-            Line2D.localScale = Temp;
+            Line2D.localScale = new Vector3(10.0f, 1.0f, DistanceLine * 10);
 
             Vector3 diff = Target.transform.position - Line2D.transform.position;
             diff.z = 0.0f;

@@ -752,7 +752,7 @@ public class LineRunner : MonoBehaviour
                 }
             }
         }
-        catch (Exception e)
+        catch (Exception)
         {
             print("Error");
             print(direction);
