@@ -315,11 +315,11 @@ public class LineRunner : MonoBehaviour
             Vector3 v2 = ditto.transform.position;
             // Crossing the flat line direction with up gives a horizontal unit normal. A
             // zero-length line, where start equals end, gives a zero vector here.
-            Vector3 perpnoral = Vector3.Cross(v1 - v2, Vector3.up).normalized;
+            Vector3 perpendicular = Vector3.Cross(v1 - v2, Vector3.up).normalized;
             Vector3 correctedPosStart = TheLines[i].StartPoint;
-            correctedPosStart -= perpnoral * 1f * (f - toolTipSize / 2f);
+            correctedPosStart -= perpendicular * 1f * (f - toolTipSize / 2f);
             Vector3 correctedPosEnd = TheLines[i].EndPoint;
-            correctedPosEnd -= perpnoral * 1f * (f - toolTipSize / 2f);
+            correctedPosEnd -= perpendicular * 1f * (f - toolTipSize / 2f);
 
             CornersLogic cl1 = ditto.GetComponent<CornersLogic>();
             CornersLogic cl2 = dittoEnd.GetComponent<CornersLogic>();
@@ -460,11 +460,11 @@ public class LineRunner : MonoBehaviour
             ditto.GetComponent<DebugLine>().Target = dittoEnd.transform;
             Vector3 v1 = dittoEnd.transform.position;
             Vector3 v2 = ditto.transform.position;
-            Vector3 perpnoral = Vector3.Cross(v1 - v2, Vector3.up).normalized;
+            Vector3 perpendicular = Vector3.Cross(v1 - v2, Vector3.up).normalized;
             Vector3 correctedPosStart = TheLines[i].StartPoint;
-            correctedPosStart -= perpnoral * 1f * (f - toolTipSize / 2f);
+            correctedPosStart -= perpendicular * 1f * (f - toolTipSize / 2f);
             Vector3 correctedPosEnd = TheLines[i].EndPoint;
-            correctedPosEnd -= perpnoral * 1f * (f - toolTipSize / 2f);
+            correctedPosEnd -= perpendicular * 1f * (f - toolTipSize / 2f);
 
             CornersLogic cl1 = ditto.GetComponent<CornersLogic>();
             CornersLogic cl2 = dittoEnd.GetComponent<CornersLogic>();
@@ -598,11 +598,11 @@ public class LineRunner : MonoBehaviour
             ditto.GetComponent<DebugLine>().Target = dittoEnd.transform;
             Vector3 v1 = dittoEnd.transform.position;
             Vector3 v2 = ditto.transform.position;
-            Vector3 perpnoral = Vector3.Cross(v1 - v2, Vector3.up).normalized;
+            Vector3 perpendicular = Vector3.Cross(v1 - v2, Vector3.up).normalized;
             Vector3 correctedPosStart = TheLines[i].StartPoint;
-            correctedPosStart -= perpnoral * 1f * (f - toolTipSize / 2f);
+            correctedPosStart -= perpendicular * 1f * (f - toolTipSize / 2f);
             Vector3 correctedPosEnd = TheLines[i].EndPoint;
-            correctedPosEnd -= perpnoral * 1f * (f - toolTipSize / 2f);
+            correctedPosEnd -= perpendicular * 1f * (f - toolTipSize / 2f);
 
             CornersLogic cl1 = ditto.GetComponent<CornersLogic>();
             CornersLogic cl2 = dittoEnd.GetComponent<CornersLogic>();
@@ -721,7 +721,7 @@ public class LineRunner : MonoBehaviour
             {
                 Ret.Add(CurrentCube);
                 CurrentCube.MyMaterial.material.color = aColour;
-                bool hasFoundNeighbour = true;
+                bool noSlotMatched = true;
                 for (int i = 0; i < CurrentCube.directionsList.Count; i++)
                 {
                     // The direction is matched by exact Vector3 equality against the cube's own
@@ -729,7 +729,7 @@ public class LineRunner : MonoBehaviour
                     // slot and stops the walk.
                     if (CurrentCube.directionsList[i] == direction)
                     {
-                        hasFoundNeighbour = false;
+                        noSlotMatched = false;
                         if ((CurrentCube.neighboursInDirectionCount[i] > 0) && (CurrentCube.neighboursInDirection[i] != null) && (CurrentCube.FindNeighboursDone == true))
                         {
                             CurrentCube = CurrentCube.neighboursInDirection[i];
@@ -744,9 +744,8 @@ public class LineRunner : MonoBehaviour
                 }
                 // The 50000-step cap stops the walk if neighbour links form a loop.
                 p--;
-                // hasFoundNeighbour stays true only when no slot matched the direction, and then
-                // the walk ends after the current cube.
-                if ((p <= 0)||(hasFoundNeighbour))
+                // When no slot matched the direction, the walk ends after the current cube.
+                if ((p <= 0)||(noSlotMatched))
                 {
                     stop = true;
                 }
