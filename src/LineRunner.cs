@@ -83,10 +83,10 @@ public class LineRunner : MonoBehaviour
             // leaving only the four diagonals.
             case EnumPathingMode.CornerToCorner:
                 searchDirections = new List<Vector3>();
-                searchDirections.Add(new Vector3(0f, 0f, 0f));
-                searchDirections.Add(new Vector3(-0f, 0f, 0f));
-                searchDirections.Add(new Vector3(0f, 0f, 0f));
-                searchDirections.Add(new Vector3(0f, 0f, -0f));
+                searchDirections.Add(Vector3.zero);
+                searchDirections.Add(Vector3.zero);
+                searchDirections.Add(Vector3.zero);
+                searchDirections.Add(Vector3.zero);
 
                 searchDirections.Add(new Vector3(0.5f, 0f, 0.5f));
                 searchDirections.Add(new Vector3(-0.5f, 0f, 0.5f));
@@ -114,10 +114,10 @@ public class LineRunner : MonoBehaviour
                 searchDirections.Add(new Vector3(0f, 0f, 1f));
                 searchDirections.Add(new Vector3(0f, 0f, -1f));
 
-                searchDirections.Add(new Vector3(0f, 0f, 0f));
-                searchDirections.Add(new Vector3(-0f, 0f, 0f));
-                searchDirections.Add(new Vector3(0f, 0f, -0f));
-                searchDirections.Add(new Vector3(-0f, 0f, -0f));
+                searchDirections.Add(Vector3.zero);
+                searchDirections.Add(Vector3.zero);
+                searchDirections.Add(Vector3.zero);
+                searchDirections.Add(Vector3.zero);
                 break;
         }
 
