@@ -25,6 +25,9 @@ public class LineRunner : MonoBehaviour
     public GameObject PrefEndObject;
     public XLineShower TheXLineShower;
 
+    // G-code coordinates: up to six decimals and never an exponent.
+    private const string CoordinateFormat = "0.######";
+
 
     void Start()
     {
@@ -784,8 +787,8 @@ public class LineRunner : MonoBehaviour
                 print("Term");
                 if (PrintMode)
                 {
-                    gcode.Add(("G1 X" + (expLines[i].StartPoint.x * mulFactor).ToString("0.######") + " Y" + (expLines[i].StartPoint.z * mulFactor).ToString("0.######")).Replace(",", "."));
-                    gcode.Add(("G1 X" + (expLines[i].EndPoint.x * mulFactor).ToString("0.######") + " Y" + (expLines[i].EndPoint.z * mulFactor).ToString("0.######")).Replace(",", "."));
+                    gcode.Add(("G1 X" + (expLines[i].StartPoint.x * mulFactor).ToString(CoordinateFormat) + " Y" + (expLines[i].StartPoint.z * mulFactor).ToString(CoordinateFormat)).Replace(",", "."));
+                    gcode.Add(("G1 X" + (expLines[i].EndPoint.x * mulFactor).ToString(CoordinateFormat) + " Y" + (expLines[i].EndPoint.z * mulFactor).ToString(CoordinateFormat)).Replace(",", "."));
                     // This lifts to SafeZPos, while depth is never used. The plunge depth is
                     // always layerHeight.
                     gcode.Add("G1Z" + SafeZPos.ToString().Replace(",", "."));
@@ -793,13 +796,13 @@ public class LineRunner : MonoBehaviour
                 }
                 else
                 {
-                    gcode.Add(("G0 X" + (expLines[i].StartPoint.x * mulFactor).ToString("0.######") + " Y" + (expLines[i].StartPoint.z * mulFactor).ToString("0.######")).Replace(",", "."));
+                    gcode.Add(("G0 X" + (expLines[i].StartPoint.x * mulFactor).ToString(CoordinateFormat) + " Y" + (expLines[i].StartPoint.z * mulFactor).ToString(CoordinateFormat)).Replace(",", "."));
                     // The minus sign is hard-coded, so layerHeight is expected to be positive. A
                     // negative value would produce "Z--".
                     gcode.Add("G1 Z-" + layerHeight.ToString().Replace(",", "."));
                     PrintMode = true;
-                    gcode.Add(("G1 X" + (expLines[i].StartPoint.x * mulFactor).ToString("0.######") + " Y" + (expLines[i].StartPoint.z * mulFactor).ToString("0.######")).Replace(",", "."));
-                    gcode.Add(("G1 X" + (expLines[i].EndPoint.x * mulFactor).ToString("0.######") + " Y" + (expLines[i].EndPoint.z * mulFactor).ToString("0.######")).Replace(",", "."));
+                    gcode.Add(("G1 X" + (expLines[i].StartPoint.x * mulFactor).ToString(CoordinateFormat) + " Y" + (expLines[i].StartPoint.z * mulFactor).ToString(CoordinateFormat)).Replace(",", "."));
+                    gcode.Add(("G1 X" + (expLines[i].EndPoint.x * mulFactor).ToString(CoordinateFormat) + " Y" + (expLines[i].EndPoint.z * mulFactor).ToString(CoordinateFormat)).Replace(",", "."));
                 }
             }
             else
@@ -807,8 +810,8 @@ public class LineRunner : MonoBehaviour
                 print("NonTerm");
                 if (PrintMode)
                 {
-                    gcode.Add(("G1 X" + (expLines[i].StartPoint.x * mulFactor).ToString("0.######") + " Y" + (expLines[i].StartPoint.z * mulFactor).ToString("0.######")).Replace(",", "."));
-                    gcode.Add(("G1 X" + (expLines[i].EndPoint.x * mulFactor).ToString("0.######") + " Y" + (expLines[i].EndPoint.z * mulFactor).ToString("0.######")).Replace(",", "."));
+                    gcode.Add(("G1 X" + (expLines[i].StartPoint.x * mulFactor).ToString(CoordinateFormat) + " Y" + (expLines[i].StartPoint.z * mulFactor).ToString(CoordinateFormat)).Replace(",", "."));
+                    gcode.Add(("G1 X" + (expLines[i].EndPoint.x * mulFactor).ToString(CoordinateFormat) + " Y" + (expLines[i].EndPoint.z * mulFactor).ToString(CoordinateFormat)).Replace(",", "."));
                 }
                 else
                 {
